@@ -1,17 +1,30 @@
-// examples/Player: the host that stands in for the Unity player. Unity's scenes are not written: it builds what
-// each scene would hold, plays its frames and reads the user's commands from standard input. It holds no project logic.
+// The host in place of the Unity player: it builds what each scene would hold, plays its frames and reads the user's commands from standard input.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using Nuro.Utils;
+using Nuro.VRWeb.Core.Rig;
+using Nuro.VRWeb.Player;
+using Nuro.VRWeb.Portal;
+using Nuro.VRWeb.Tracking;
+using Nuro.VRWeb.Utils;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using VRWeb.Core.HopperRoot;
+using VRWeb.Core.Scene;
 
 public static class Player
 {
     public static void Main(string[] args)
     {
+        Application.persistentDataPath = Directory.CreateDirectory("PlayerData").FullName;
         Start(args);
+        Application.quitting += () => Environment.Exit(0);
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -26,15 +39,24 @@ public static class Player
         }
     }
 
-    /// <summary>Loads the scene named first.</summary>
+    /// <summary>Loads Hopper (but for AnimateMe, a project of its own), then the scene named first; the rest is the program's command line.</summary>
     public static void Start(params string[] args)
     {
         Engine.Reset();
         SceneManager.scenes["AnimateMe"] = AnimateMe;
-        SceneManager.LoadScene(args[0]);
+        SceneManager.scenes["Hopper"] = () => Hopper(args[1..]);
+        SceneManager.scenes["RigScene"] = RigScene;
+        SceneManager.scenes["FastBoot"] = () => new GameObject("FastBootController").AddComponent<FastBootController>();
+        SceneManager.scenes["SettingsRoom"] = SettingsRoom;
+        SceneManager.scenes["Bratalin"] = () => { };
+        if (args[0] != "AnimateMe")
+        {
+            SceneManager.LoadScene("Hopper");
+        }
+        SceneManager.LoadScene(args[0], LoadSceneMode.Additive);
     }
 
-    /// <summary>One line of input: wait seconds, or dump what a viewer would see.</summary>
+    /// <summary>One line of input: wait seconds, dump, or the user's hand: type into a field, click, touch.</summary>
     public static void Do(string line)
     {
         string[] words = line.Split(' ', 2);
@@ -49,6 +71,7 @@ public static class Player
                 }
                 break;
             case "dump":
+                Console.WriteLine("loaded: " + string.Join(", ", SceneManager.scenes.Keys.Where(name => SceneManager.GetSceneByName(name).isLoaded)));
                 foreach (IGrouping<string, GameObject> scene in Engine.Objects.Where(o => o.transform.parent == null).GroupBy(o => o.scene.name))
                 {
                     Console.WriteLine("scene " + scene.Key);
@@ -58,25 +81,44 @@ public static class Player
                     }
                 }
                 break;
+            case "type":
+                string[] field = rest.Split(' ', 2);
+                Find(field[0]).GetComponent<TMP_InputField>().text = field.Length > 1 ? field[1] : "";
+                break;
+            case "click":
+                Find(rest).GetComponent<Button>().onClick.Invoke();
+                break;
+            case "touch":
+                Find(rest).SendMessage("OnTriggerEnter", null);
+                break;
         }
     }
+
+    /// <summary>The first active object of that name, or showing that text.</summary>
+    private static GameObject Find(string name) => Engine.Objects.First(o => o.activeInHierarchy && (o.name == name || o.GetComponent<TMP_Text>()?.text == name));
 
     private static void Dump(GameObject gameObject, string indent)
     {
         Renderer renderer = gameObject.GetComponent<Renderer>();
-        Console.WriteLine(indent + gameObject.name + (gameObject.activeSelf ? "" : " (inactive)") + (renderer == null ? "" : " " + renderer.material));
+        TMP_Text text = gameObject.GetComponent<TMP_Text>();
+        TMP_InputField field = gameObject.GetComponent<TMP_InputField>();
+        Console.WriteLine(indent + gameObject.name + (gameObject.activeSelf ? "" : " (inactive)") + (renderer == null ? "" : " " + renderer.material)
+            + (text == null ? "" : " \"" + text.text + "\"") + (field == null ? "" : " [" + field.text + "]"));
         for (int i = 0; i < gameObject.transform.childCount; i++)
         {
             Dump(gameObject.transform.GetChild(i).gameObject, indent + "  ");
         }
     }
 
-    private static T Add<T>(string name, Transform parent) where T : Component, new()
+    private static GameObject Add(string name, Transform parent)
     {
         GameObject gameObject = new GameObject(name);
         gameObject.transform.SetParent(parent);
-        return gameObject.AddComponent<T>();
+        return gameObject;
     }
+
+    /// <summary>Sets a serialized field, as Unity does when it loads a scene.</summary>
+    private static void Set(object target, string field, object value) => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 
     private static void AnimateMe()
     {
@@ -86,7 +128,7 @@ public static class Player
         {
             ButtonLamp button = new GameObject(color + " Button").AddComponent<ButtonLamp>();
             button.lightColor = color;
-            button.lamp = Add<Renderer>("lamp", button.transform).transform;
+            button.lamp = Add("lamp", button.transform).AddComponent<Renderer>().transform;
             lights.controls.Add(button);
         }
         foreach (bool on in new[] { true, false })
@@ -94,7 +136,57 @@ public static class Player
             Monitor monitor = new GameObject(on ? "Monitor On" : "Monitor Off").AddComponent<Monitor>();
             monitor.on = on;
             monitor.screenImage = on ? 5 : 0;
-            monitor.screen = Add<Renderer>("screen", monitor.transform).transform;
+            monitor.screen = Add("screen", monitor.transform).AddComponent<Renderer>().transform;
+        }
+    }
+
+    private static void Hopper(string[] commandLine)
+    {
+        GameObject root = new GameObject("Hopper");
+        root.AddComponent<HopperRoot>();
+        root.AddComponent<CommandlineParser>().Parameters = CommandlineParser.Parse(commandLine);
+        root.AddComponent<SceneHandler>();
+        root.AddComponent<PortalManager>();
+    }
+
+    private static void RigScene()
+    {
+        new GameObject("UserRig").AddComponent<UserRig>();
+        GameObject fader = new GameObject("ScreenFader");
+        fader.AddComponent<Renderer>();
+        fader.AddComponent<ScreenFader>();
+    }
+
+    /// <summary>The room, its lists with a template entry each, and buttons named after the methods they call.</summary>
+    private static void SettingsRoom()
+    {
+        SettingsRoomManager manager = new GameObject("SettingsRoomManager").AddComponent<SettingsRoomManager>();
+        Transform room = new GameObject("SettingsRoom").transform;
+        room.gameObject.SetActive(false);
+        Set(manager, "m_SceneRoot", room.gameObject);
+        foreach (string part in new[] { "User", "Avatar" })
+        {
+            GameObject list = Add(part + "List", room);
+            Set(manager, "m_" + part + "List", list);
+            GameObject entry = Add("Entry", list.transform);
+            entry.AddComponent<TriggerForwarder>();
+            entry.AddComponent<Button>();
+            entry.AddComponent<TMP_Text>();
+            TMP_Text none = Add("No" + part + "Defined", room).AddComponent<TMP_Text>();
+            none.text = "no " + part.ToLower() + " defined";
+            Set(manager, "m_No" + part + "DefinedText", none.gameObject);
+            Set(manager, "m_Create" + part + "ErrorText", Add("Create" + part + "Error", room).AddComponent<TMP_Text>());
+        }
+        foreach (string name in new[] { "FirstName", "LastName", "Handle", "InitialHost", "AvatarResource", "AvatarPrefabName" })
+        {
+            Set(manager, "m_" + name + "InputField", Add(name, room).AddComponent<TMP_InputField>());
+        }
+        GameObject guid = Add("Guid", room);
+        guid.SetActive(false);
+        Set(manager, "m_GuidAlwaysInvisible", guid.AddComponent<TMP_Text>());
+        foreach (string method in new[] { "OnButtonEnterWorld", "OnCreateNewUser", "OnSelectAvatar", "OnCreateNewAvatar", "OnButtonExit" })
+        {
+            Add(method, room).AddComponent<Button>().onClick.AddListener(() => manager.gameObject.SendMessage(method, null));
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not Unity's code): events, with only the members that the project and the Player host call.
+// Stand-in for the Unity engine's events, written from what the project and the Player host call.
 namespace UnityEngine.Events;
 
 public delegate void UnityAction();

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine (not Unity's code): objects, components and the life of a MonoBehaviour,
-// with only the members that the project and the Player host call.
+// Stand-in for the Unity engine, written from what the project and the Player host call.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,7 +8,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine;
 
-[AttributeUsage(AttributeTargets.Field)]
 public class SerializeField : Attribute
 {
 }
@@ -25,7 +23,6 @@ public class Object
         return copy as T;
     }
 
-    /// <summary>Destroys a GameObject at the end of the frame.</summary>
     public static void Destroy(Object obj) => Engine.s_Destroyed.Add(obj as GameObject);
 
     public static void DontDestroyOnLoad(Object target) => (target as GameObject).transform.root.gameObject.m_Scene = "DontDestroyOnLoad";
@@ -33,7 +30,7 @@ public class Object
 
 public class GameObject : Object
 {
-    internal string m_Scene = SceneManager.s_Active;
+    internal string m_Scene = SceneManager.s_Loading;
     private bool m_Active = true;
     private readonly List<Component> m_Components = new List<Component>();
 
@@ -84,7 +81,6 @@ public class GameObject : Object
         }
     }
 
-    /// <summary>An object of no scene, as an asset is.</summary>
     internal static GameObject Asset(string name)
     {
         GameObject asset = new GameObject(name);
@@ -181,14 +177,11 @@ public class Transform : Component
 
     public Transform GetChild(int index) => m_Children[index];
 
-    /// <summary>Moves this transform under parent, keeping its place in the world.</summary>
     public void SetParent(Transform parent)
     {
-        (Vector3 worldPosition, Quaternion worldRotation) = (position, rotation);
         m_Parent?.m_Children.Remove(this);
         m_Parent = parent;
         parent?.m_Children.Add(this);
-        (position, rotation) = (worldPosition, worldRotation);
     }
 }
 
@@ -197,7 +190,6 @@ public class MonoBehaviour : Component
     private bool m_Started;
     private readonly List<Stack<IEnumerator>> m_Routines = new List<Stack<IEnumerator>>();
 
-    /// <summary>Runs the routine to its first wait; the frames run the rest.</summary>
     public void StartCoroutine(IEnumerator routine)
     {
         Stack<IEnumerator> stack = new Stack<IEnumerator>(new[] { routine });
@@ -315,6 +307,5 @@ public class Material
     public void SetTextureOffset(string name, Vector2 value) => m_Values[name + " offset"] = value;
     public Vector2 GetTextureOffset(string name) => m_Values.TryGetValue(name + " offset", out object value) ? (Vector2)value : default;
 
-    /// <summary>The values set, for the host's dump.</summary>
     public override string ToString() => string.Join(" ", m_Values);
 }

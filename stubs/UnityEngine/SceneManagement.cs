@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine (not Unity's code): scene loading, with only the members that the project
-// and the Player host call. Unity's scenes are not written: the host says what each scene holds.
+// Stand-in for the Unity engine's scene loading; the host says what each scene holds, written from what the project and the Player host call.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,16 +25,14 @@ public static class SceneManager
     public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 
     internal static readonly List<string> s_Loaded = new List<string>();
-    internal static string s_Active;
+    /// <summary>The scene that the objects made now belong to: the last one loaded.</summary>
+    internal static string s_Loading;
     private static readonly Queue<(string, LoadSceneMode)> s_Pending = new Queue<(string, LoadSceneMode)>();
 
     public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
     /// <summary>Loads the scene at the end of the frame; Single first unloads all but what is kept on load.</summary>
-    public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-    {
-        s_Pending.Enqueue((sceneName, mode));
-    }
+    public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => s_Pending.Enqueue((sceneName, mode));
 
     public static Scene GetSceneByName(string name) => new Scene { name = name };
 
@@ -52,12 +49,9 @@ public static class SceneManager
             {
                 Engine.Objects.Where(o => o.transform.parent == null && o.m_Scene != "DontDestroyOnLoad").ToList().ForEach(o => o.Remove());
                 s_Loaded.Clear();
-                s_Active = null;
             }
-            string active = s_Active ?? load.name;
-            s_Active = load.name;
+            s_Loading = load.name;
             build();
-            s_Active = active;
             s_Loaded.Add(load.name);
             sceneLoaded?.Invoke(GetSceneByName(load.name), load.mode);
         }
@@ -67,7 +61,6 @@ public static class SceneManager
     {
         s_Loaded.Clear();
         s_Pending.Clear();
-        s_Active = null;
         sceneLoaded = null;
     }
 }

@@ -71,6 +71,11 @@ namespace Nuro.VRWeb.Player
         private IEnumerator Start()
         {
             yield return new WaitUntil(() => HopperRoot.Get<CommandlineParser>() != null);
+            m_CommandlineParser = HopperRoot.Get<CommandlineParser>();
+            if (m_CommandlineParser.GetArg(m_CommandlineParser.Parameters, "-return") != null && TryToReturn(TrackHistory.Load()))
+            {
+                yield break;
+            }
 
             Scene rigScene = SceneManager.GetSceneByName("RigScene");
             yield return new WaitUntil(() => rigScene.isLoaded);
