@@ -17,6 +17,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using VRWeb.Core.HopperRoot;
 using VRWeb.Core.Scene;
+using VRWeb.UI;
 
 public static class Player
 {
@@ -28,18 +29,11 @@ public static class Player
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            try
-            {
-                Do(line);
-            }
-            catch (Exception e)
-            {
-                Console.WriteLine(e.Message);
-            }
+            Do(line);
         }
     }
 
-    /// <summary>Loads Hopper (but for AnimateMe, a project of its own), then the scene named first; the rest is the program's command line.</summary>
+    /// <summary>Loads Hopper (not for AnimateMe), then the scene named first; the rest is the program's command line.</summary>
     public static void Start(params string[] args)
     {
         Engine.Reset();
@@ -48,7 +42,7 @@ public static class Player
         SceneManager.scenes["RigScene"] = RigScene;
         SceneManager.scenes["FastBoot"] = () => new GameObject("FastBootController").AddComponent<FastBootController>();
         SceneManager.scenes["SettingsRoom"] = SettingsRoom;
-        SceneManager.scenes["Bratalin"] = () => { };
+        SceneManager.scenes["Bratalin"] = () => new GameObject("HopperProvider").AddComponent<HopperProvider>();
         if (args[0] != "AnimateMe")
         {
             SceneManager.LoadScene("Hopper");
@@ -56,7 +50,6 @@ public static class Player
         SceneManager.LoadScene(args[0], LoadSceneMode.Additive);
     }
 
-    /// <summary>One line of input: wait seconds, dump, or the user's hand: type into a field, click, touch.</summary>
     public static void Do(string line)
     {
         string[] words = line.Split(' ', 2);
@@ -72,13 +65,9 @@ public static class Player
                 break;
             case "dump":
                 Console.WriteLine("loaded: " + string.Join(", ", SceneManager.scenes.Keys.Where(name => SceneManager.GetSceneByName(name).isLoaded)));
-                foreach (IGrouping<string, GameObject> scene in Engine.Objects.Where(o => o.transform.parent == null).GroupBy(o => o.scene.name))
+                foreach (GameObject root in Engine.Objects.Where(o => o.transform.parent == null))
                 {
-                    Console.WriteLine("scene " + scene.Key);
-                    foreach (GameObject root in scene)
-                    {
-                        Dump(root, "  ");
-                    }
+                    Dump(root, "");
                 }
                 break;
             case "type":
@@ -91,7 +80,20 @@ public static class Player
             case "touch":
                 Find(rest).SendMessage("OnTriggerEnter", null);
                 break;
+            case "call":
+                string[] arguments = rest.Split(' ');
+                MethodInfo method = typeof(HopperProvider).GetMethod(arguments[0]);
+                object result = method.Invoke(HopperRoot.Get<HopperProvider>(), method.GetParameters()
+                    .Select((parameter, i) => parameter.ParameterType.IsArray ? Array.CreateInstance(parameter.ParameterType.GetElementType(), 0) : Argument(parameter.ParameterType, arguments[i + 1])).ToArray());
+                Console.WriteLine(result);
+                break;
         }
+    }
+
+    private static object Argument(Type type, string text)
+    {
+        float[] xyz = type == typeof(Vector3) ? text.Split(',').Select(number => float.Parse(number, CultureInfo.InvariantCulture)).ToArray() : null;
+        return xyz == null ? text : new Vector3(xyz[0], xyz[1], xyz[2]);
     }
 
     /// <summary>The first active object of that name, or showing that text.</summary>
@@ -115,6 +117,13 @@ public static class Player
         GameObject gameObject = new GameObject(name);
         gameObject.transform.SetParent(parent);
         return gameObject;
+    }
+
+    private static Transform Add(string name, Transform parent, Vector3 position)
+    {
+        Transform part = Add(name, parent).transform;
+        part.position = position;
+        return part;
     }
 
     /// <summary>Sets a serialized field, as Unity does when it loads a scene.</summary>
@@ -147,17 +156,23 @@ public static class Player
         root.AddComponent<CommandlineParser>().Parameters = CommandlineParser.Parse(commandLine);
         root.AddComponent<SceneHandler>();
         root.AddComponent<PortalManager>();
+        root.AddComponent<PopupManager>();
     }
 
     private static void RigScene()
     {
-        new GameObject("UserRig").AddComponent<UserRig>();
+        UserRig rig = new GameObject("UserRig").AddComponent<UserRig>();
+        rig.gameObject.AddComponent<ViewModeSwitcher>();
+        rig.gameObject.AddComponent<RigPositioner>();
+        rig.HeadTransform = Add("Head", rig.transform, new Vector3(0, 1.7f, 0));
+        rig.LeftHand = Add("LeftHand", rig.transform, new Vector3(-0.3f, 1.2f, 0.3f));
+        rig.RightHand = Add("RightHand", rig.transform, new Vector3(0.3f, 1.2f, 0.3f));
         GameObject fader = new GameObject("ScreenFader");
         fader.AddComponent<Renderer>();
         fader.AddComponent<ScreenFader>();
     }
 
-    /// <summary>The room, its lists with a template entry each, and buttons named after the methods they call.</summary>
+    /// <summary>Its buttons are named after the methods they call.</summary>
     private static void SettingsRoom()
     {
         SettingsRoomManager manager = new GameObject("SettingsRoomManager").AddComponent<SettingsRoomManager>();

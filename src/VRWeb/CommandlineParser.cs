@@ -24,6 +24,5 @@ public class CommandlineParser : HopperManagerMonoBehaviour<CommandlineParser>
         return parameters;
     }
 
-    /// <summary>The value of the name, null when it is absent.</summary>
     public string GetArg(Dictionary<string, string> parameters, string name) => parameters.GetValueOrDefault(name);
 }

@@ -18,7 +18,6 @@ public class HopperRoot : MonoBehaviour
         UserPreferences.Load();
     }
 
-    /// <summary>The manager registered as T, or null.</summary>
     public static T Get<T>() where T : class => s_Instance?.m_Managers.GetValueOrDefault(typeof(T)) as T;
 
     internal static void Register(Type type, object manager) => s_Instance.m_Managers[type] = manager;

@@ -3,44 +3,28 @@ using UnityEngine;
 
 namespace WorldBuilder.Hopper;
 
-/// <summary>The world's view of the hopper.</summary>
 public interface IHopperReference
 {
     IRig Rig { get; }
 
     void ChangeLocation(string locationPath);
-
     void ShowInfoPopup(string title, string message, params (string text, Action callback)[] buttons);
-
     void ShowWarningPopup(string title, string message, params (string text, Action callback)[] buttons);
-
     void ShowErrorPopup(string title, string message, params (string text, Action callback)[] buttons);
 }
 
-/// <summary>The world's view of the user's rig.</summary>
 public interface IRig
 {
     Vector3 GetPosition();
-
     Vector3 GetForward();
-
     void SetAvatarPosition(Vector3 position, Vector3 forward);
-
     Vector3 GetHeadPosition();
-
     Vector3 GetHeadRotation();
-
     Vector3 GetGazeDirection();
-
     Vector3 GetLeftHandPosition();
-
     Vector3 GetLeftHandRotation();
-
     Vector3 GetLeftHandDirection();
-
     Vector3 GetRightHandPosition();
-
     Vector3 GetRightHandRotation();
-
     Vector3 GetRightHandDirection();
 }

@@ -3,6 +3,7 @@ using System.IO;
 using Nuro.Utils;
 using Nuro.VRWeb.Tracking;
 using Nuro.VRWeb.Utils;
+using Nuro.VrWeb.Utils;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
@@ -23,7 +24,7 @@ public class PortalManager : HopperManagerMonoBehaviour<PortalManager>
         UnityWebRequest request = UnityWebRequest.Get(url);
         yield return request.SendWebRequest();
 
-        PersistentParams persistentParams = UserSettings.global.PersistentParams;
+        UserPreferences persistentParams = UserSettings.global.PersistentParams;
         if (request.result != UnityWebRequest.Result.Success || !request.downloadHandler.text.StartsWith("#VRML"))
         {
             Debug.LogError("Failed to get VRML from " + url + ": " + (request.error ?? "no VRML header"));

@@ -3,14 +3,12 @@ using UnityEngine;
 
 namespace Nuro.Utils;
 
-/// <summary>Fades the black overlay of its renderer.</summary>
 public class ScreenFader : MonoBehaviour
 {
     public static ScreenFader Instance { get; private set; }
 
     private void Awake() => Instance = this;
 
-    /// <summary>Fades the overlay from opaque to clear over the seconds.</summary>
     public void FadeFromBlack(float seconds) => StartCoroutine(Fade(seconds));
 
     private IEnumerator Fade(float seconds)

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using Nuro.VrWeb.Utils;
 using UnityEngine;
@@ -19,7 +18,7 @@ public class UserSettings
     public string InitialLaunchUri;
     public string CurrentUri;
 
-    public PersistentParams PersistentParams => new PersistentParams();
+    public UserPreferences PersistentParams => new UserPreferences();
 
     public static string[] ListUserSettingsFileNames() => ListFiles("users");
 
@@ -45,7 +44,7 @@ public class UserSettings
     }
 }
 
-/// <summary>An avatar: the prefab of that name in the asset bundle at the link; saved as one JSON file per prefab name.</summary>
+/// <summary>An avatar, saved as one JSON file per prefab name.</summary>
 [Serializable]
 public class AvatarSettings
 {
@@ -59,16 +58,4 @@ public class AvatarSettings
     public static AvatarSettings Load(string fileName) => JsonUtility.FromJson<AvatarSettings>(File.ReadAllText(fileName));
 
     public static void Save(AvatarSettings settings) => UserSettings.SaveFile("avatars", settings.PrivateAvatarPrefabName, settings);
-}
-
-/// <summary>Values kept in the user preferences, so that they outlive a restart.</summary>
-public class PersistentParams
-{
-    public string GetParamAsString(string name, string defaultValue) => UserPreferences.Values.GetValueOrDefault(name, defaultValue);
-
-    public void SetParam(string name, string value)
-    {
-        UserPreferences.Values[name] = value;
-        UserPreferences.Save();
-    }
 }

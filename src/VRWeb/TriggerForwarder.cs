@@ -3,7 +3,6 @@ using UnityEngine.Events;
 
 namespace Nuro.VRWeb.Tracking;
 
-/// <summary>Forwards the colliders that enter and leave this trigger.</summary>
 public class TriggerForwarder : MonoBehaviour
 {
     public enum TriggerType

@@ -5,19 +5,25 @@ using UnityEngine;
 
 namespace Nuro.VrWeb.Utils;
 
-/// <summary>The hopper's preferences, kept as name=value lines in one file.</summary>
-public static class UserPreferences
+/// <summary>The hopper's preferences, kept as name=value lines in one file, so that they outlive a restart.</summary>
+public class UserPreferences
 {
-    public static Dictionary<string, string> Values { get; private set; }
+    private static Dictionary<string, string> s_Values;
 
     private static string FilePath => Path.Combine(Application.persistentDataPath, "preferences.txt");
 
     public static void Load()
     {
-        Values = File.Exists(FilePath) ? File.ReadAllLines(FilePath).Select(line => line.Split('=', 2)).ToDictionary(pair => pair[0], pair => pair[1]) : new Dictionary<string, string>();
+        s_Values = File.Exists(FilePath) ? File.ReadAllLines(FilePath).Select(line => line.Split('=', 2)).ToDictionary(pair => pair[0], pair => pair[1]) : new Dictionary<string, string>();
     }
 
-    public static void Save() => File.WriteAllLines(FilePath, Values.Select(pair => pair.Key + "=" + pair.Value));
+    public string GetParamAsString(string name, string defaultValue) => s_Values.GetValueOrDefault(name, defaultValue);
+
+    public void SetParam(string name, string value)
+    {
+        s_Values[name] = value;
+        File.WriteAllLines(FilePath, s_Values.Select(pair => pair.Key + "=" + pair.Value));
+    }
 }
 
 public static class ApplicationHelper

@@ -3,12 +3,17 @@ using UnityEngine;
 
 namespace Nuro.VRWeb.Core.Rig;
 
-/// <summary>The user's rig and the avatar it wears.</summary>
 public class UserRig : MonoBehaviour
 {
+    public Transform HeadTransform;
+    public Transform LeftHand;
+    public Transform RightHand;
+
     private GameObject m_Avatar;
 
     public static UserRig Instance { get; private set; }
+    public ViewModeSwitcher ViewModeSwitcher => GetComponent<ViewModeSwitcher>();
+    public RigPositioner RigPositioner => GetComponent<RigPositioner>();
 
     private void Awake() => Instance = this;
 
@@ -21,7 +26,7 @@ public class UserRig : MonoBehaviour
         }
     }
 
-    /// <summary>Puts on AvatarSettings.global: the built-in one (no link) from Resources, else the prefab of that name from the asset bundle file at the link.</summary>
+    /// <summary>Puts on AvatarSettings.global: the built-in one (no link) from Resources, else the prefab of that name from the bundle file at the link.</summary>
     public void LoadAvatar()
     {
         AvatarSettings avatar = AvatarSettings.global;

@@ -1,35 +1,26 @@
-// Stand-in for the Unity engine, written from what the project and the Player host call.
+// Stand-in for the Unity engine, written from its callers.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Text.Json;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine;
 
-/// <summary>For the host only: plays the frames that Unity would play.</summary>
 public static class Engine
 {
     public static readonly List<GameObject> Objects = new List<GameObject>();
     internal static readonly List<GameObject> s_Destroyed = new List<GameObject>();
     internal static int s_Frame;
 
-    /// <summary>Plays one frame of 1/64 s: every active MonoBehaviour, then the frame's destroys and scene loads.</summary>
+    /// <summary>For the host: plays a frame of 1/64 s, every active MonoBehaviour, then the frame's destroys and scene loads.</summary>
     public static void PlayFrame()
     {
         foreach (GameObject gameObject in Objects.ToArray())
         {
             foreach (Component component in gameObject.activeInHierarchy ? gameObject.Components : new Component[0])
             {
-                try
-                {
-                    (component as MonoBehaviour)?.Tick();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogError(e.InnerException ?? e);
-                }
+                (component as MonoBehaviour)?.Tick();
             }
         }
         s_Destroyed.ForEach(gameObject => gameObject.Remove());
@@ -71,7 +62,7 @@ public static class Debug
 
 public static class Application
 {
-    public static string version => Assembly.GetEntryAssembly()?.GetName().Version?.ToString();
+    public static string version => "1.0";
 
     /// <summary>Set by the host.</summary>
     public static string persistentDataPath;
@@ -90,13 +81,12 @@ public static class JsonUtility
     public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, s_Options);
 }
 
-/// <summary>The art is not shipped: a resource is a blank GameObject of its name.</summary>
+/// <summary>The art is not shipped: a resource, or an asset of a bundle (any file), is a blank GameObject of its name.</summary>
 public static class Resources
 {
     public static T Load<T>(string path) where T : Object => GameObject.Asset(path) as T;
 }
 
-/// <summary>A bundle is any file; the art is not shipped, so its assets are blank GameObjects of their names.</summary>
 public class AssetBundle : Object
 {
     public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? new AssetBundle() : null;
@@ -167,7 +157,7 @@ public struct Quaternion
         return new Vector3(turned.x, turned.y, turned.z);
     }
 
-    /// <summary>A turn about one axis: the angle in degrees is the component of that axis, the others 0.</summary>
+    /// <summary>A turn of the one angle that is not 0, in degrees, about its axis.</summary>
     private static Quaternion Axis(float x, float y, float z)
     {
         float half = (x + y + z) * MathF.PI / 360;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's events, written from what the project and the Player host call.
+// Stand-in for the Unity engine's events, written from its callers.
 namespace UnityEngine.Events;
 
 public delegate void UnityAction();

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's web requests (file links from disk, http(s) through HttpClient), written from what the project and the Player host call.
+// Stand-in for the Unity engine's web requests, written from its callers: files from disk, http(s) through HttpClient.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -9,7 +9,6 @@ public class UnityWebRequest
 {
     public enum Result
     {
-        InProgress,
         Success,
         ConnectionError
     }

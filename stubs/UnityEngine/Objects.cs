@@ -1,10 +1,10 @@
-// Stand-in for the Unity engine, written from what the project and the Player host call.
+// Stand-in for the Unity engine, written from its callers.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine.Events;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine;
 
@@ -25,12 +25,12 @@ public class Object
 
     public static void Destroy(Object obj) => Engine.s_Destroyed.Add(obj as GameObject);
 
-    public static void DontDestroyOnLoad(Object target) => (target as GameObject).transform.root.gameObject.m_Scene = "DontDestroyOnLoad";
+    public static void DontDestroyOnLoad(Object target) => (target as GameObject).m_Kept = true;
 }
 
 public class GameObject : Object
 {
-    internal string m_Scene = SceneManager.s_Loading;
+    internal bool m_Kept;
     private bool m_Active = true;
     private readonly List<Component> m_Components = new List<Component>();
 
@@ -44,24 +44,13 @@ public class GameObject : Object
     public Transform transform { get; }
     public bool activeSelf => m_Active;
     public bool activeInHierarchy => m_Active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-    public Scene scene => new Scene { name = transform.root.gameObject.m_Scene };
     internal Component[] Components => m_Components.ToArray();
 
     public void SetActive(bool value) => m_Active = value;
 
     public T AddComponent<T>() where T : Component, new() => (T)Attach(new T());
 
-    public T GetComponent<T>()
-    {
-        foreach (Component component in m_Components)
-        {
-            if (component is T found)
-            {
-                return found;
-            }
-        }
-        return default;
-    }
+    public T GetComponent<T>() => m_Components.OfType<T>().FirstOrDefault();
 
     public T GetComponentInChildren<T>()
     {
@@ -101,8 +90,6 @@ public class GameObject : Object
     {
         GameObject copy = new GameObject(name) { m_Active = m_Active };
         copy.transform.SetParent(parent);
-        copy.transform.m_LocalPosition = transform.m_LocalPosition;
-        copy.transform.m_LocalRotation = transform.m_LocalRotation;
         foreach (Component component in m_Components)
         {
             Component clone = (Component)Activator.CreateInstance(component.GetType());
@@ -155,11 +142,10 @@ public class Transform : Component
 {
     private Transform m_Parent;
     private readonly List<Transform> m_Children = new List<Transform>();
-    internal Vector3 m_LocalPosition;
-    internal Quaternion m_LocalRotation = Quaternion.identity;
+    private Vector3 m_LocalPosition;
+    private Quaternion m_LocalRotation = Quaternion.identity;
 
     public Transform parent => m_Parent;
-    public Transform root => m_Parent == null ? this : m_Parent.root;
     public int childCount => m_Children.Count;
     public Vector3 forward => rotation * Vector3.forward;
 
@@ -262,7 +248,6 @@ public class MonoBehaviour : Component
     }
 }
 
-/// <summary>A nested coroutine that waits until the predicate holds.</summary>
 public class WaitUntil : IEnumerator
 {
     private readonly Func<bool> m_Predicate;
@@ -303,9 +288,7 @@ public class Material
     private readonly SortedDictionary<string, object> m_Values = new SortedDictionary<string, object>();
 
     public void SetColor(string name, Color value) => m_Values[name] = value;
-    public Color GetColor(string name) => m_Values.TryGetValue(name, out object value) ? (Color)value : default;
     public void SetTextureOffset(string name, Vector2 value) => m_Values[name + " offset"] = value;
-    public Vector2 GetTextureOffset(string name) => m_Values.TryGetValue(name + " offset", out object value) ? (Vector2)value : default;
 
     public override string ToString() => string.Join(" ", m_Values);
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's scene loading; the host says what each scene holds, written from what the project and the Player host call.
+// Stand-in for the Unity engine's scene loading, written from its callers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,8 +25,6 @@ public static class SceneManager
     public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 
     internal static readonly List<string> s_Loaded = new List<string>();
-    /// <summary>The scene that the objects made now belong to: the last one loaded.</summary>
-    internal static string s_Loading;
     private static readonly Queue<(string, LoadSceneMode)> s_Pending = new Queue<(string, LoadSceneMode)>();
 
     public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
@@ -42,15 +40,14 @@ public static class SceneManager
         {
             if (!scenes.TryGetValue(load.name, out Action build))
             {
-                Debug.LogError("Scene '" + load.name + "' couldn't be loaded because it has not been added to the build settings");
+                Debug.LogError("Scene '" + load.name + "' couldn't be loaded");
                 continue;
             }
             if (load.mode == LoadSceneMode.Single)
             {
-                Engine.Objects.Where(o => o.transform.parent == null && o.m_Scene != "DontDestroyOnLoad").ToList().ForEach(o => o.Remove());
+                Engine.Objects.Where(o => o.transform.parent == null && !o.m_Kept).ToList().ForEach(o => o.Remove());
                 s_Loaded.Clear();
             }
-            s_Loading = load.name;
             build();
             s_Loaded.Add(load.name);
             sceneLoaded?.Invoke(GetSceneByName(load.name), load.mode);

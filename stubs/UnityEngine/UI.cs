@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's UGUI and TextMeshPro, written from what the project and the Player host call.
+// Stand-in for the Unity engine's UGUI and TextMeshPro, written from its callers.
 using UnityEngine;
 using UnityEngine.Events;
 
