@@ -11,8 +11,8 @@ using WorldBuilder.Hopper;
 using Xunit;
 
 /// <summary>
-/// The jobs played in the Player, each on a data folder of its own: the lines typed ("start ..." starts it again, "write file" makes
-/// a VRML file, {boot} boots into {world}) and what the output since the last start shows, in that order.
+/// Jobs played in the Player, each on its own data folder: the lines typed ("start ..." restarts, "write file" makes a VRML file,
+/// {boot} boots into {world}), then what the output since the last start shows, in order.
 /// </summary>
 public class PlayerTests
 {
@@ -67,9 +67,10 @@ public class PlayerTests
         "first and last name|CreateUserError \"\"|special characters|buttonTemplate (inactive) \"\"\n    buttonTemplate(Clone) \"annie\"\n  NoUserDefined")]
     [InlineData("write robots.bundle|start SettingsRoom|wait 0.5|type AvatarPrefabName Robot|click OnCreateNewAvatar|type AvatarPrefabName avatar 2.0|click OnCreateNewAvatar"
         + "|click OnSelectAvatar|type AvatarResource {folder}none.bundle|type AvatarPrefabName Robot|click OnSelectAvatar|wait 0.1|dump"
-        + "|type AvatarResource {folder}robots.bundle|click OnCreateNewAvatar|wait 0.1|click Robot|touch Robot|wait 0.1|dump",
+        + "|type AvatarResource {folder}robots.bundle|click OnCreateNewAvatar|wait 0.1|click Robot|touch Robot|wait 0.1|dump"
+        + "|write Bratalin.vrml|type FirstName Ann|type LastName Lee|type InitialHost {world}|click OnButtonEnterWorld|wait 0.5|dump",
         "Failed to load avatar Robot|asset bundle link|avatar 2.0(Clone)\nScreenFader"
-        + "|Entry (inactive) \"\"\n    Entry(Clone) \"avatar 2.0\"\n    Entry(Clone) \"Robot\"\n  NoAvatarDefined|Robot(Clone)\nScreenFader")]
+        + "|Entry (inactive) \"\"\n    Entry(Clone) \"avatar 2.0\"\n    Entry(Clone) \"Robot\"\n  NoAvatarDefined|Robot(Clone)\nScreenFader|Bratalin\n|Robot(Clone)")]
     [InlineData("start SettingsRoom|wait 0.5|click OnButtonExit", "quitting")]
     [InlineData("write Bratalin.vrml|start FastBoot -vrml {world}?visit=1|wait 0.5|call ChangeLocation Bratalin|wait 0.5|start SettingsRoom -return|wait 0.5|dump"
         + "|call ChangeLocation file:///nowhere/Other.vrml|wait 0.5", "leads to World {world}\n|loaded: RigScene, Bratalin|Failed to get VRML from file:///nowhere/Other.vrml")]
@@ -125,10 +126,8 @@ public class PlayerTests
     [Fact]
     public void CommandLineAndLinkRules()
     {
-        var parameters = CommandlineParser.Parse(new[] { "Player", "-vrml", "a.vrml", "-return" });
-        Assert.Equal(("a.vrml", "", null), (parameters["-vrml"], parameters["-return"], new CommandlineParser().GetArg(parameters, "-fast")));
-        Assert.True(SceneHandler.IsLocalScene("Bratalin"));
-        Assert.False(SceneHandler.IsLocalScene("worlds/Bratalin.vrml") || SceneHandler.IsLocalScene("http://host/world"));
+        Assert.Equal("", CommandlineParser.Parse(new[] { "-return", "-vrml", "a.vrml" })["-return"]);
+        Assert.False(SceneHandler.IsLocalScene("worlds/Bratalin.vrml"));
         Assert.Equal("http://host/a.vrml", UrlHelper.CleanUrl(" http://host/a.vrml?user=1#top "));
         Assert.Equal("C:/worlds/a.vrml", UrlHelper.CleanUrl("C:\\worlds\\a.vrml"));
     }

@@ -1,4 +1,4 @@
-// The host in place of the Unity player: it builds what each scene would hold, plays its frames and reads the user's commands from standard input.
+// The host in place of the Unity player: it builds each scene, plays frames and reads the user's commands from standard input.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

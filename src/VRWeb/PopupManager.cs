@@ -27,7 +27,6 @@ public class PopupManager : HopperManagerMonoBehaviour<PopupManager>
         m_Shown = new GameObject("Popup");
         m_Shown.transform.SetParent(transform);
         m_Shown.AddComponent<TMP_Text>().text = popup.Title + ": " + popup.Message;
-        // a popup without buttons gets one that only closes it
         foreach (Elements.Button button in popup.Buttons.Length > 0 ? popup.Buttons : new[] { Elements.Button.CreateTextButton("Close", null) })
         {
             GameObject element = new GameObject(button.Text);

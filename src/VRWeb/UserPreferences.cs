@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Nuro.VrWeb.Utils;
 
-/// <summary>The hopper's preferences, kept as name=value lines in one file, so that they outlive a restart.</summary>
+/// <summary>The hopper's preferences, kept as name=value lines in one file.</summary>
 public class UserPreferences
 {
     private static Dictionary<string, string> s_Values;

@@ -30,9 +30,11 @@ public class UserRig : MonoBehaviour
     public void LoadAvatar()
     {
         AvatarSettings avatar = AvatarSettings.global;
+        AssetBundle bundle = avatar.PrivateAvatarUri == "" ? null : AssetBundle.LoadFromFile(avatar.PrivateAvatarUri);
         GameObject prefab = avatar.PrivateAvatarUri == ""
             ? Resources.Load<GameObject>(avatar.PrivateAvatarPrefabName)
-            : AssetBundle.LoadFromFile(avatar.PrivateAvatarUri)?.LoadAsset<GameObject>(avatar.PrivateAvatarPrefabName);
+            : bundle?.LoadAsset<GameObject>(avatar.PrivateAvatarPrefabName);
+        bundle?.Unload(false);
         if (prefab == null)
         {
             Debug.LogError("Failed to load avatar " + avatar.PrivateAvatarPrefabName + " from " + avatar.PrivateAvatarUri);

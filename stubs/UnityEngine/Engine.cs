@@ -89,9 +89,13 @@ public static class Resources
 
 public class AssetBundle : Object
 {
-    public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? new AssetBundle() : null;
+    private static readonly HashSet<string> s_Loaded = new HashSet<string>();
+
+    public static AssetBundle LoadFromFile(string path) => File.Exists(path) && s_Loaded.Add(path) ? new AssetBundle { name = path } : null;
 
     public T LoadAsset<T>(string name) where T : Object => GameObject.Asset(name) as T;
+
+    public void Unload(bool unloadAllLoadedObjects) => s_Loaded.Remove(name);
 }
 
 public struct Vector2
