@@ -376,20 +376,20 @@ namespace Nuro.VRWeb.Player
                 return null;
             }
 
-            bool storedUUIDIsNewGUI = false;
+            bool storedUUIDIsInvalid = false;
             try
             {
                 System.Guid.Parse(readGuid);
             }
             catch (Exception)
             {
-                storedUUIDIsNewGUI = true;
+                storedUUIDIsInvalid = true;
             }
 
             UserSettings userSettings = new UserSettings()
             {
                 // generate new GUID or use existing
-                UUID = storedUUIDIsNewGUI ? System.Guid.NewGuid().ToString("B") : readGuid,
+                UUID = storedUUIDIsInvalid ? System.Guid.NewGuid().ToString("B") : readGuid,
                 FirstName = firstName,
                 Lastname = lastName,
                 Handle = handle,
