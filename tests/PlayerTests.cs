@@ -11,7 +11,7 @@ using WorldBuilder.Hopper;
 using Xunit;
 
 /// <summary>
-/// Jobs played in the Player, each on its own data folder: the lines typed ("start ..." restarts, "write file" makes a VRML file,
+/// Scripts played in the Player, each on its own data folder: the lines typed ("start ..." restarts, "write file" makes a VRML file,
 /// {boot} boots into {world}), then what the output since the last start shows, in order.
 /// </summary>
 public class PlayerTests
@@ -76,7 +76,7 @@ public class PlayerTests
         + "|call ChangeLocation file:///nowhere/Other.vrml|wait 0.5", "leads to World {world}\n|loaded: RigScene, Bratalin|Failed to get VRML from file:///nowhere/Other.vrml")]
     [InlineData("{boot}|call SetAvatarPosition 1,0,2 1,0,0|call GetPosition|call GetForward|call GetHeadPosition|call GetHeadRotation|call GetRightHandPosition|call GetLeftHandDirection",
         "(1.00, 0.00, 2.00)|(1.00, 0.00, 0.00)|(1.00, 1.70, 2.00)|(0.00, 90.00, 0.00)|(1.30, 1.20, 1.70)|(1.00, 0.00, 0.00)")]
-    public void Job(string input, string expected)
+    public void Plays(string input, string expected)
     {
         string output = Play(input);
         int at = 0;
